@@ -1,12 +1,35 @@
 using System;
+using System.IO;
+using System.Windows.Forms;
 using MediaPortal.GUI.Library;
 using MediaPortal.InputDevices;
+using Stubs;
 using Xunit;
+using Action = MediaPortal.GUI.Library.Action;
 
 namespace UltraXMediaRemote.Tests
 {
-    public class UltraXMediaRemotePluginTests
+    public class UltraXMediaRemotePluginTests : IDisposable
     {
+        private readonly UltraXMediaRemotePlugin plugin = new UltraXMediaRemotePlugin();
+        private Action received;
+
+        public UltraXMediaRemotePluginTests()
+        {
+            GUIGraphicsContext.ActionReceived += OnAction;
+            GUIGraphicsContext.ActiveForm = new IntPtr(7);
+        }
+
+        public void Dispose()
+        {
+            GUIGraphicsContext.ActionReceived -= OnAction;
+        }
+
+        private void OnAction(Action action)
+        {
+            received = action;
+        }
+
         [Fact]
         public void AnnouncesItselfToMediaPortal()
         {
@@ -23,6 +46,52 @@ namespace UltraXMediaRemote.Tests
             Assert.Equal(4444, setup.GetWindowId());
             Assert.False(setup.GetHome(out text, out image, out imageFocus, out picture));
             Assert.Equal(new[] { "", "", "", "" }, new[] { text, image, imageFocus, picture });
+        }
+
+        [Fact]
+        public void StartRegistersTheRemoteAndItsButtonsBecomeMediaPortalCommands()
+        {
+            GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_MUSIC);
+            plugin.Start();
+
+            Message tv = UltraXRemote.Press(0x0204).Value;
+            Assert.Equal(new IntPtr(7), tv.HWnd);
+            Assert.True(plugin.WndProc(ref tv));
+            Assert.Equal((int) GUIWindow.Window.WINDOW_TV, GUIWindowManager.ActiveWindow);
+            Assert.Null(received);
+
+            Message watchTv = UltraXRemote.Press(0x01000004).Value;
+            Assert.True(plugin.WndProc(ref watchTv));
+            Assert.Equal(Action.ActionType.ACTION_TOGGLE_WATCH_TV, received.Type);
+            plugin.Stop();
+        }
+
+        [Fact]
+        public void PassesOnWhatItDoesNotHandle()
+        {
+            plugin.Start();
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                Message next = UltraXRemote.Press(0x0404).Value;
+                Assert.False(plugin.WndProc(ref next));
+                Assert.Empty(log.ToString());
+                Message unknown = UltraXRemote.Press(0x1234).Value;
+                Assert.False(plugin.WndProc(ref unknown));
+                Assert.Contains("[0x1234]", log.ToString());
+                Message keyboard = UltraXRemote.Press(0x0204, UltraXRemote.RIM_TYPEKEYBOARD).Value;
+                Assert.False(plugin.WndProc(ref keyboard));
+                Assert.Contains("Unhandled dwType:1", log.ToString());
+                Message other = Message.Create(new IntPtr(7), 0x0100, IntPtr.Zero, IntPtr.Zero);
+                Assert.False(plugin.WndProc(ref other));
+                Assert.Null(received);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
         }
     }
 }
