@@ -21,6 +21,17 @@ typedef struct
 static RAWINPUTDEVICE registered[MAX_DEVICES];
 static UINT registeredCount;
 
+/* The entry of a registered collection, or registeredCount when there is none. */
+static UINT FindRegistered(USHORT usUsagePage, USHORT usUsage)
+{
+    UINT j;
+
+    for (j = 0; j < registeredCount; j++)
+        if (registered[j].usUsagePage == usUsagePage && registered[j].usUsage == usUsage)
+            break;
+    return j;
+}
+
 BOOL RegisterRawInputDevices(const RAWINPUTDEVICE *devices, UINT count, UINT cbSize)
 {
     UINT i, j;
@@ -29,9 +40,7 @@ BOOL RegisterRawInputDevices(const RAWINPUTDEVICE *devices, UINT count, UINT cbS
         return 0;
     for (i = 0; i < count; i++)
     {
-        for (j = 0; j < registeredCount; j++)
-            if (registered[j].usUsagePage == devices[i].usUsagePage && registered[j].usUsage == devices[i].usUsage)
-                break;
+        j = FindRegistered(devices[i].usUsagePage, devices[i].usUsage);
         if (j == MAX_DEVICES)
             return 0;
         registered[j] = devices[i];
@@ -61,13 +70,10 @@ UINT GetRawInputData(void *hRawInput, UINT uiCommand, void *pData, UINT *pcbSize
 /* For the remote's side: whether a window registered this usage page and usage, and which. */
 BOOL GetRegisteredRawInputTarget(USHORT usUsagePage, USHORT usUsage, HWND *hwndTarget)
 {
-    UINT j;
+    UINT j = FindRegistered(usUsagePage, usUsage);
 
-    for (j = 0; j < registeredCount; j++)
-        if (registered[j].usUsagePage == usUsagePage && registered[j].usUsage == usUsage)
-        {
-            *hwndTarget = registered[j].hwndTarget;
-            return 1;
-        }
-    return 0;
+    if (j == registeredCount)
+        return 0;
+    *hwndTarget = registered[j].hwndTarget;
+    return 1;
 }
