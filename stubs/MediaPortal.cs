@@ -50,7 +50,7 @@ namespace MediaPortal.GUI.Library
         {
             ACTION_TOGGLE_WATCH_TV,
             ACTION_CONTEXT_MENU,
-            ACTION_MUTE,
+            ACTION_PAUSE,
             ACTION_NEXT_ITEM,
             ACTION_PREV_ITEM,
             ACTION_MUSIC_PLAY,
@@ -91,7 +91,7 @@ namespace MediaPortal.GUI.Library
             WINDOW_TV,
             WINDOW_DVD,
             WINDOW_PICTURES,
-            WINDOW_VIDEOS,
+            WINDOW_RADIO,
             WINDOW_MUSIC,
             WINDOW_TELETEXT
         }

@@ -59,7 +59,17 @@ namespace UltraXMediaRemote.Tests
             Assert.True(plugin.WndProc(ref tv));
             Assert.Equal((int) GUIWindow.Window.WINDOW_TV, GUIWindowManager.ActiveWindow);
             Assert.Null(received);
+            foreach (var button in new[] { Tuple.Create(0x01004u, GUIWindow.Window.WINDOW_MUSIC),
+                Tuple.Create(0x0804u, GUIWindow.Window.WINDOW_PICTURES), Tuple.Create(0x02004u, GUIWindow.Window.WINDOW_RADIO) })
+            {
+                Message press = UltraXRemote.Press(button.Item1).Value;
+                Assert.True(plugin.WndProc(ref press));
+                Assert.Equal((int) button.Item2, GUIWindowManager.ActiveWindow);
+            }
 
+            Message pause = UltraXRemote.Press(0x02000004).Value;
+            Assert.True(plugin.WndProc(ref pause));
+            Assert.Equal(Action.ActionType.ACTION_PAUSE, received.Type);
             Message watchTv = UltraXRemote.Press(0x01000004).Value;
             Assert.True(plugin.WndProc(ref watchTv));
             Assert.Equal(Action.ActionType.ACTION_TOGGLE_WATCH_TV, received.Type);

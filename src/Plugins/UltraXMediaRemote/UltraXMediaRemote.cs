@@ -236,7 +236,7 @@ namespace MediaPortal.InputDevices
 
                     // Pause Button
                     case 0x02000004:
-                        GUIGraphicsContext.OnAction(new Action(Action.ActionType.ACTION_MUTE, 0, 0));
+                        GUIGraphicsContext.OnAction(new Action(Action.ActionType.ACTION_PAUSE, 0, 0));
                         return true;
 
                     // TV Button
@@ -251,17 +251,17 @@ namespace MediaPortal.InputDevices
 
                     // Music Button
                     case 0x01004:
-                        GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_PICTURES);
+                        GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_MUSIC);
                         return true;
 
                     // Radio Button
                     case 0x02004:
-                        GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_VIDEOS);
+                        GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_RADIO);
                         return true;
 
                     // Pictures Button
                     case 0x0804:
-                        GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_MUSIC);
+                        GUIWindowManager.ActivateWindow((int) GUIWindow.Window.WINDOW_PICTURES);
                         return true;
 
                     // Skip Button
