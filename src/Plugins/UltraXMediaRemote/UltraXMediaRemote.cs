@@ -210,10 +210,10 @@ namespace MediaPortal.InputDevices
         {
             UInt32 dwSize = 0;
 
-            GetRawInputData((IntPtr) m.LParam, RID_INPUT, (IntPtr) IntPtr.Zero ,ref dwSize, (UInt32) Marshal.SizeOf(typeof(RAWINPUTHEADER)));
+            GetRawInputData(m.LParam, RID_INPUT, IntPtr.Zero ,ref dwSize, (UInt32) Marshal.SizeOf(typeof(RAWINPUTHEADER)));
             IntPtr pBuffer = Marshal.AllocHGlobal((Int32) dwSize);
             // Check that buffer points to something, and copy raw input into our buffer otherwise return.
-            if (GetRawInputData((IntPtr) m.LParam, RID_INPUT, pBuffer, ref dwSize,(UInt32) Marshal.SizeOf(typeof(RAWINPUTHEADER))) != dwSize )
+            if (GetRawInputData(m.LParam, RID_INPUT, pBuffer, ref dwSize,(UInt32) Marshal.SizeOf(typeof(RAWINPUTHEADER))) != dwSize )
             {
                 Marshal.FreeHGlobal(pBuffer);
                 return false;
